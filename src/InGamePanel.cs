@@ -459,15 +459,14 @@ public class InGamePanel : MonoBehaviour
 	
 	public void DrawPause(bool enable)
 	{
-		// Switching on uses FontIndex.Loading for the pause text, but switching off clears
-		// PauseText.
+		// The pause text is drawn on PauseText over the dark pause plane.
 		print(enable);
 		currentPause = enable;
 
 		if (enable)
 		{
 			pausePlane.color = new Color(0f, 0f, 0f, 1f);
-			SetText(FontIndex.Loading, TextBuilder.GetText(TextBuilder.TEXT_STRING.PAUSE));
+			SetText(FontIndex.PauseText, TextBuilder.GetText(TextBuilder.TEXT_STRING.PAUSE));
 		}
 		else
 		{
@@ -1446,7 +1445,7 @@ public class InGamePanel : MonoBehaviour
 
 			int winPlayer = (int)scene.GetWinPlayer();
 			int num5 = winPlayer + 1;
-			if (scene.GetPlayMode() == SceneManager.Mode.SinglePlayer)
+			if (scene.GetPlayMode() == SceneManager.Mode.Single)
 			{
 				// Values 0 and 1 are the two winners. Any other value is treated as a draw.
 				if (winPlayer < 2 && winPlayer >= 0)

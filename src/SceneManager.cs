@@ -2342,10 +2342,12 @@ public class SceneManager
 
     public void OnApplicationPause()
     {
+        inGamePanel.DrawPause(true);
     }
 
     public void StopPause()
     {
+        inGamePanel.DrawPause(false);
     }
     public PlayerProfile GetPlayerProfile()
     {
