@@ -85,13 +85,13 @@ public class ButtonControl : MonoBehaviour
 
     public void onGUIDown(Touch pTouch)
     {
-        // A dimmed button is not available.
-        if (quadObject.Tint.a < 1f && !alphaChange)
+        InGamePanel panel = (InGamePanel)GameObject.Find("InGameUI").GetComponent(typeof(InGamePanel));
+        SceneManager scene = SceneManager.GetInstance();
+        // Pause and End Turn are dimmed, and do nothing, outside the states that allow them.
+        if ((index == InGamePanel.ButtonIndex.Pause || index == InGamePanel.ButtonIndex.EndTurn) && !panel.GetPauseEndValid())
         {
             return;
         }
-        InGamePanel panel = (InGamePanel)GameObject.Find("InGameUI").GetComponent(typeof(InGamePanel));
-        SceneManager scene = SceneManager.GetInstance();
         if (index == InGamePanel.ButtonIndex.None)
         {
             if (scene.inGameState == SceneManager.GameState.WaitLoading)

@@ -193,6 +193,12 @@ namespace UnityEngine
                 if (c is Transform) continue;
                 Component cc = c.Copy();
                 cc.Bind(copy);
+                MonoBehaviour mb = cc as MonoBehaviour;
+                if (mb != null)
+                {
+                    mb.awoken = false;
+                    mb.started = false;
+                }
                 copy.components.Add(cc);
                 if (cc is MonoBehaviour) created.Add((MonoBehaviour)cc);
             }
