@@ -9,9 +9,15 @@ using UnityEngine;
 
 public static class Program
 {
-    public static void Main()
+    // "battle" as the argument plays the part of the main menu's mode choice: matches are then
+    // two-player.
+    public static void Main(string[] args)
     {
         Scenes.Register();
+        if (args.Length > 0 && args[0] == "battle")
+        {
+            GameCanvas.playMode = SceneManager.Mode.Battle;
+        }
         Host.LoadScene((int)GameCanvas.lastScene);
         Host.Wait(1f);
         string line;
