@@ -58,6 +58,17 @@ public static class Play
     }
 
     /// <summary>
+    /// Enters a match and taps through the loading screen, leaving the set-up message up.
+    /// </summary>
+    public static SceneManager ShowSetUpMessage()
+    {
+        StartProgram();
+        SceneManager scene = EnterMatch();
+        Tap("TapToStart");
+        return scene;
+    }
+
+    /// <summary>
     /// Ends single-mode set-up and waits for play.
     /// </summary>
     public static SceneManager StartPlaying()
