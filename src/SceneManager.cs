@@ -2336,7 +2336,9 @@ public class SceneManager
     /// </summary>
     public float PseudoRandom()
     {
-        randomSeed = (randomSeed * 9301 + 49297) % 233280.0f;
+        // The step is taken in double: in float the product rounds, and the sequence falls into
+        // cycles of a few values that can keep AddShip from ever finding a free place.
+        randomSeed = (float)((randomSeed * 9301.0 + 49297) % 233280.0);
         return randomSeed / 233280.0f;
     }
 

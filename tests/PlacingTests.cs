@@ -4,17 +4,6 @@ using Xunit;
 
 public class PlacingTests
 {
-    private static List<Vector2> Cells(ShipController ship)
-    {
-        List<Vector2> cells = new List<Vector2>();
-        Vector2 min = ship.GetShipMinMaxPosition(0, ship.transform.position);
-        Vector2 max = ship.EqualPlusOne(min, ship.GetShipMinMaxPosition(1, ship.transform.position));
-        for (float x = min.x; x < max.x; ++x)
-            for (float z = min.y; z < max.y; ++z)
-                cells.Add(new Vector2(x, z));
-        return cells;
-    }
-
     private static int Cell(SceneManager scene, Vector2 cell)
     {
         return scene.CheckGridCell(SceneManager.Phase.Player1, cell, SceneManager.CheckAction.CheckGrid);
@@ -54,7 +43,7 @@ public class PlacingTests
     {
         SceneManager scene = Play.StartSetUp();
         ShipController ship = Play.Ship(1, 4);
-        List<Vector2> before = Cells(ship);
+        List<Vector2> before = Play.Cells(ship);
         Play.Tap(ship.name);
         Assert.Equal(SceneManager.GameState.TargetShipMove, scene.inGameState);
         Assert.True(Play.Shown("GUI/BackButton") && Play.Shown("GUI/MoveButton"));
@@ -68,9 +57,9 @@ public class PlacingTests
         // A touch past the board's corner keeps the whole ship on the board.
         Rect w = scene.GetWorldSize(SceneManager.Phase.Player1);
         Play.TapCell(w.x + w.width - 1, w.y + w.height - 1);
-        foreach (Vector2 c in Cells(ship)) Assert.True(w.Contains(c));
+        foreach (Vector2 c in Play.Cells(ship)) Assert.True(w.Contains(c));
         int taken = 0;
-        foreach (Vector2 c in Cells(ship)) if (Cell(scene, c) != 0) taken++;
+        foreach (Vector2 c in Play.Cells(ship)) if (Cell(scene, c) != 0) taken++;
         Assert.Equal(taken, TempCells(SceneManager.GridColor.Red));
         Assert.Equal(5 - taken, TempCells(SceneManager.GridColor.Green));
     }
@@ -100,7 +89,7 @@ public class PlacingTests
         Play.TapCell(w.x + w.width - 1, w.y + 3);
         Play.Tap("GUI/RotateRight");
         Assert.Equal(0f, ship.transform.eulerAngles.y);
-        foreach (Vector2 c in Cells(ship)) Assert.True(w.Contains(c));
+        foreach (Vector2 c in Play.Cells(ship)) Assert.True(w.Contains(c));
     }
 
     [Fact]
@@ -123,7 +112,7 @@ public class PlacingTests
         Assert.Equal(SceneManager.GameState.SetUp, scene.inGameState);
         Assert.Equal(home.x, ship.transform.position.x);
         Assert.Equal(home.z, ship.transform.position.z);
-        foreach (Vector2 c in Cells(ship)) Assert.Equal(1, Cell(scene, c));
+        foreach (Vector2 c in Play.Cells(ship)) Assert.Equal(1, Cell(scene, c));
 
         Play.Tap(ship.name);
         Play.Tap("GUI/MoveButton");
@@ -132,7 +121,7 @@ public class PlacingTests
         Play.Tap("GUI/DropButton");
         Assert.Equal(SceneManager.GameState.SetUp, scene.inGameState);
         Assert.Equal(free.x, ship.transform.position.x);
-        foreach (Vector2 c in Cells(ship)) Assert.Equal(1, Cell(scene, c));
+        foreach (Vector2 c in Play.Cells(ship)) Assert.Equal(1, Cell(scene, c));
         Assert.Equal(5, scene.GetActionPoint());
     }
 
@@ -172,7 +161,7 @@ public class PlacingTests
         Assert.Equal(4, scene.GetActionPoint());
         Assert.Empty(GameObject.FindGameObjectsWithTag("MoveRange"));
 
-        ship.setHit(Cells(ship)[0]);
+        ship.setHit(Play.Cells(ship)[0]);
         Play.Tap(ship.name);
         Assert.True(Play.Get<GUIQuadObj>("GUI/MoveButton").Tint.a < 1f);
         Play.Tap("GUI/MoveButton");

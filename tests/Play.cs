@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -146,5 +147,53 @@ public static class Play
             if (((GUIQuadObj)o).name == "ActionPoint(Clone)" && ((GUIQuadObj)o).Visible) n++;
         }
         return n;
+    }
+
+    public static List<Vector2> Cells(ShipController ship)
+    {
+        List<Vector2> cells = new List<Vector2>();
+        Vector2 min = ship.GetShipMinMaxPosition(0, ship.transform.position);
+        Vector2 max = ship.EqualPlusOne(min, ship.GetShipMinMaxPosition(1, ship.transform.position));
+        for (float x = min.x; x < max.x; ++x)
+            for (float z = min.y; z < max.y; ++z)
+                cells.Add(new Vector2(x, z));
+        return cells;
+    }
+
+    public static void WaitWhile(Func<bool> busy)
+    {
+        for (int i = 0; i < 100 && busy(); ++i) Host.Wait(0.2f);
+    }
+
+    /// <summary>
+    /// The side that plays selects a ship afloat, attacks with the weapon at the cell and fires,
+    /// then waits for the shot and any sinking to end.
+    /// </summary>
+    public static void FireAt(Vector2 cell, int weapon = 0, int shooterType = -1)
+    {
+        SceneManager scene = SceneManager.GetInstance();
+        int player = (int)scene.GetCurrentPhase() + 1;
+        ShipController shooter = null;
+        for (int t = 4; t >= 0; --t)
+        {
+            if ((shooterType < 0 || t == shooterType) && Ship(player, t).GetState() != ShipController.ShipState.ShipSink) shooter = Ship(player, t);
+        }
+        Tap(shooter.name);
+        Tap("GUI/AttackButton");
+        Host.Wait(1.1f);
+        if (weapon == 1) Tap("GUI/Weapon02");
+        TapCell(cell.x, cell.y);
+        Tap("GUI/FireButton");
+        WaitWhile(() => scene.inGameState == SceneManager.GameState.BombFlying || scene.inGameState == SceneManager.GameState.ShipSinking);
+    }
+
+    /// <summary>
+    /// Start on the end-of-turn message, then the computer's turn, up to player 1's play.
+    /// </summary>
+    public static void ComputerTurn()
+    {
+        SceneManager scene = SceneManager.GetInstance();
+        Tap("GUI/StartButton");
+        WaitWhile(() => scene.inGameState != SceneManager.GameState.Playing && scene.inGameState != SceneManager.GameState.GameEnd);
     }
 }
