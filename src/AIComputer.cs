@@ -49,13 +49,14 @@ public class AIComputer
     private Vector2 PickTarget(SceneManager scene)
     {
         Vector2[] around = new Vector2[] { new Vector2(1, 0), new Vector2(-1, 0), new Vector2(0, 1), new Vector2(0, -1) };
-        foreach (Vector2 hit in hits)
+        // The latest hit first.
+        for (int i = hits.Count - 1; i >= 0; --i)
         {
             foreach (Vector2 step in around)
             {
-                if (Open(scene, hit + step))
+                if (Open(scene, (Vector2)hits[i] + step))
                 {
-                    return hit + step;
+                    return (Vector2)hits[i] + step;
                 }
             }
         }
