@@ -2408,7 +2408,7 @@ public class SceneManager
             }
             for (int j = 1; j < allShip + 1; ++j)
             {
-                tempShipController[j - 1].SaveState((Phase)i);   // Saving ship state
+                tempShipController[j - 1].SaveState((Phase)(i - 1));   // Saving ship state
                 playerProfile.SaveInt("player" + i + "Ship" + j + "Count", tempShipCount[j - 1]); // Saving shp count
             }
         }

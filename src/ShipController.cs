@@ -500,9 +500,13 @@ public class ShipController : MonoBehaviour
         PlayerProfile profile = PlayerProfile.GetInstance();
         SceneManager scene = Scene;
         string key = Key(_phase);
+        // Only cells still marked as this ship's are freed: another ship may already stand there.
         foreach (Vector2 cell in Cells(transform.position))
         {
-            scene.CheckGridCell(phase, cell, SceneManager.CheckAction.RemoveGrid, shipType + 1);
+            if (scene.CheckGridCell(phase, cell, SceneManager.CheckAction.CheckGrid) == shipType + 1)
+            {
+                scene.CheckGridCell(phase, cell, SceneManager.CheckAction.RemoveGrid, shipType + 1);
+            }
         }
         transform.position = new Vector3(profile.LoadInt(key + "X"), SceneManager.GET_SHIP_POS_Y_FOR_IDLE, profile.LoadInt(key + "Z"));
         transform.eulerAngles = new Vector3(0, profile.LoadInt(key + "Rotation"), 0);

@@ -78,6 +78,10 @@ public class TurnTests
         Assert.Equal("You Lose", Play.Text("Text27"));
         Assert.Equal(17, Play.Ship(1, 0).GetShipHit().Count + Play.Ship(1, 1).GetShipHit().Count + Play.Ship(1, 2).GetShipHit().Count
             + Play.Ship(1, 3).GetShipHit().Count + Play.Ship(1, 4).GetShipHit().Count);
+        // A loss goes back to the main menu.
+        Play.Tap("GUI/StartButton");
+        Host.RunFrames(1);
+        Assert.Equal((int)GameCanvas.SCENE_INDEX.MAINMENU, Host.loadedScene);
     }
 
     [Fact]
@@ -182,6 +186,9 @@ public class TurnTests
         }
         Assert.Equal(SceneManager.GameState.GameEnd, scene.inGameState);
         Assert.Equal("Draw Game", Play.Text("Text27"));
+        Play.Tap("GUI/StartButton");
+        Host.RunFrames(1);
+        Assert.Equal((int)GameCanvas.SCENE_INDEX.MAINMENU, Host.loadedScene);
     }
 
     [Fact]
