@@ -126,13 +126,7 @@ public class AttackTests
     public void SinkingTheWholeEnemyFleetWinsWithMedalsAndThePaddedScore()
     {
         SceneManager scene = Play.StartPlaying();
-        List<Vector2> targets = new List<Vector2>();
-        for (int t = 0; t < 5; ++t) targets.AddRange(Play.Cells(Play.Ship(2, t)));
-        foreach (Vector2 cell in targets)
-        {
-            if (scene.inGameState == SceneManager.GameState.WaitSwapPlayer) Play.ComputerTurn();
-            Play.FireAt(cell);
-        }
+        Play.SinkEnemyShips(5);
         Assert.Equal(SceneManager.GameState.GameEnd, scene.inGameState);
         Assert.Equal(SceneManager.Phase.Player1, scene.GetWinPlayer());
         Assert.Equal("You Win", Play.Text("Text27"));

@@ -100,7 +100,7 @@ public class OptionTests
         Assert.Equal(0, next.GetScore(SceneManager.Phase.Player1));
         Assert.Equal(20, next.GetTurnLimit());
         Assert.Equal(SceneManager.GameState.WaitLoading, next.inGameState);
-        Assert.Equal(0, Play.Ship(2, 4).GetShipHit().Count);
+        Assert.Empty(Play.Ship(2, 4).GetShipHit());
     }
 
     [Fact]

@@ -196,4 +196,34 @@ public static class Play
         Tap("GUI/StartButton");
         WaitWhile(() => scene.inGameState != SceneManager.GameState.Playing && scene.inGameState != SceneManager.GameState.GameEnd);
     }
+
+    /// <summary>
+    /// Starts a match with the given number of turns, up to ship placement.
+    /// </summary>
+    public static SceneManager StartWithTurns(int turns, SceneManager.Mode mode = SceneManager.Mode.Single)
+    {
+        StartProgram();
+        GameCanvas.turnLimit = turns;
+        SceneManager scene = EnterMatch(mode);
+        GameCanvas.turnLimit = 20;
+        Tap("TapToStart");
+        Host.Wait(4f);
+        return scene;
+    }
+
+    /// <summary>
+    /// Player 1 bombs every cell of the first enemy ships, letting the computer play between
+    /// turns.
+    /// </summary>
+    public static void SinkEnemyShips(int count)
+    {
+        SceneManager scene = SceneManager.GetInstance();
+        List<Vector2> targets = new List<Vector2>();
+        for (int t = 0; t < count; ++t) targets.AddRange(Cells(Ship(2, t)));
+        foreach (Vector2 cell in targets)
+        {
+            if (scene.inGameState == SceneManager.GameState.WaitSwapPlayer) ComputerTurn();
+            FireAt(cell);
+        }
+    }
 }

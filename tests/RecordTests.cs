@@ -8,13 +8,7 @@ public class RecordTests
     {
         SceneManager scene = Play.StartPlaying();
         for (int i = 0; fullRanking && i < 10; ++i) PlayerProfile.GetInstance().UpdateRanking(99999);
-        List<Vector2> targets = new List<Vector2>();
-        for (int t = 0; t < 5; ++t) targets.AddRange(Play.Cells(Play.Ship(2, t)));
-        foreach (Vector2 cell in targets)
-        {
-            if (scene.inGameState == SceneManager.GameState.WaitSwapPlayer) Play.ComputerTurn();
-            Play.FireAt(cell);
-        }
+        Play.SinkEnemyShips(5);
         Assert.Equal(SceneManager.GameState.GameEnd, scene.inGameState);
         return scene;
     }

@@ -45,12 +45,7 @@ public class TurnTests
     [Fact]
     public void TheComputerNeverFiresTwiceAtACellHuntsAroundHitsAndWinsInTheEnd()
     {
-        Play.StartProgram();
-        GameCanvas.turnLimit = 70;
-        SceneManager scene = Play.EnterMatch();
-        GameCanvas.turnLimit = 20;
-        Play.Tap("TapToStart");
-        Host.Wait(4f);
+        SceneManager scene = Play.StartWithTurns(70);
         Play.Tap("GUI/EndTurn");
         Play.Tap("GUI/StartButton");
         Host.Wait(1.5f);
@@ -87,12 +82,7 @@ public class TurnTests
     [Fact]
     public void RunningOutOfTurnsIsADraw()
     {
-        Play.StartProgram();
-        GameCanvas.turnLimit = 2;
-        SceneManager scene = Play.EnterMatch();
-        GameCanvas.turnLimit = 20;
-        Play.Tap("TapToStart");
-        Host.Wait(4f);
+        SceneManager scene = Play.StartWithTurns(2);
         Play.Tap("GUI/EndTurn");
         Play.Tap("GUI/StartButton");
         Host.Wait(1.5f);
@@ -140,12 +130,7 @@ public class TurnTests
     [Fact]
     public void BattleTurnsSwapWithScoresRecordsAndHitsAndEndInADrawWhenTurnsRunOut()
     {
-        Play.StartProgram();
-        GameCanvas.turnLimit = 1;
-        SceneManager scene = Play.EnterMatch(SceneManager.Mode.Battle);
-        GameCanvas.turnLimit = 20;
-        Play.Tap("TapToStart");
-        Host.Wait(4f);
+        SceneManager scene = Play.StartWithTurns(1, SceneManager.Mode.Battle);
         Play.Tap("GUI/EndTurn");
         Play.Tap("GUI/StartButton");
         Host.Wait(5.5f);
@@ -196,13 +181,7 @@ public class TurnTests
     {
         SceneManager scene = Play.StartPlaying();
         Assert.Equal("Theme01", SoundManager.GetInstance().GetMusic());
-        List<Vector2> targets = new List<Vector2>();
-        for (int t = 0; t < 4; ++t) targets.AddRange(Play.Cells(Play.Ship(2, t)));
-        foreach (Vector2 cell in targets)
-        {
-            if (scene.inGameState == SceneManager.GameState.WaitSwapPlayer) Play.ComputerTurn();
-            Play.FireAt(cell);
-        }
+        Play.SinkEnemyShips(4);
         Assert.Equal("Theme01", SoundManager.GetInstance().GetMusic());
         Play.Tap("GUI/EndTurn");
         Play.ComputerTurn();
