@@ -126,6 +126,7 @@ public class AttackTests
     public void SinkingTheWholeEnemyFleetWinsWithMedalsAndThePaddedScore()
     {
         SceneManager scene = Play.StartPlaying();
+        int medalSounds = SoundManager.GetInstance().GetPlayed().FindAll(t => t == SoundManager.Track.Medal).Count;
         Play.SinkEnemyShips(5);
         Assert.Equal(SceneManager.GameState.GameEnd, scene.inGameState);
         Assert.Equal(SceneManager.Phase.Player1, scene.GetWinPlayer());
@@ -136,5 +137,6 @@ public class AttackTests
             Assert.True(Play.Shown(scene.GetMedalList()[k] == 1 ? "GUI/Medal0" + (k + 1) : "GUI/Medal0" + (k + 1) + "Back"));
         }
         Assert.True(Play.Shown("GUI/StartButton"));
+        Assert.Equal(scene.GetMedalCount() > 0 ? medalSounds + 1 : medalSounds, SoundManager.GetInstance().GetPlayed().FindAll(t => t == SoundManager.Track.Medal).Count);
     }
 }
