@@ -56,6 +56,7 @@ public static class Program
                 break;
             case "tapcell":
                 {
+                    if (!Camera.main) throw new ArgumentException("no board in this scene");
                     Vector3 s = Camera.main.WorldToScreenPoint(new Vector3(Number(w[1]) + 0.5f, 0, Number(w[2]) + 0.5f));
                     Host.Tap(s.x, s.y);
                     Host.Wait(0.25f);
@@ -96,6 +97,7 @@ public static class Program
         if (!go) throw new ArgumentException("no object " + name);
         GUIQuadObj quad = (GUIQuadObj)go.GetComponent(typeof(GUIQuadObj));
         if (quad) return quad.Location;
+        if (!Camera.main) throw new ArgumentException("no board in this scene");
         Vector3 p = go.transform.position;
         Vector3 s = Camera.main.WorldToScreenPoint(new Vector3(Mathf.FloorToInt(p.x) + 0.5f, 0, Mathf.FloorToInt(p.z) + 0.5f));
         return new Vector2(s.x, s.y);
