@@ -34,6 +34,7 @@ public class AboutPanel : MonoBehaviour
     public string Link = string.Empty;
 
     private AboutTab tab = AboutTab.About;
+    private bool confirmBlinks;
     private int shipPage;
     private int tutPage;
     private GUIQuadObj[] quads;
@@ -108,6 +109,12 @@ public class AboutPanel : MonoBehaviour
             default:
                 body = TextBuilder.GetText(TextBuilder.TEXT_STRING.ABOUT_INFO);
                 break;
+        }
+        // Confirm blinks while it would open a link.
+        if (confirmBlinks != (tab == AboutTab.MoreGame))
+        {
+            confirmBlinks = tab == AboutTab.MoreGame;
+            buttons[(int)About.ConfirmButton].SetAlphaChange(confirmBlinks);
         }
         text.SetText(body);
         text.GetTextObject().Position = TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.ABOUT_INFO);

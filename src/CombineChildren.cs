@@ -10,11 +10,6 @@ public class CombineChildren : MonoBehaviour
     // The combined mesh: each baked indicator's position and colour.
     private Dictionary<Vector2, SceneManager.GridColor> combined = new Dictionary<Vector2, SceneManager.GridColor>();
 
-    void Awake()
-    {
-        combined = new Dictionary<Vector2, SceneManager.GridColor>();
-    }
-
     public void StartCombinChildren()
     {
         foreach (Component c in gameObject.GetComponentsInChildren(typeof(GridInfo)))

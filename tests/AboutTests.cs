@@ -51,6 +51,7 @@ public class AboutTests
         {
             Play.Tap("UI/About/" + button);
             Assert.Equal(AboutPanel.AboutTab.MoreGame, Panel.GetTab());
+            Assert.True(Play.Get<GUIQuadObj>("UI/About/ConfirmButton").Tint.a < 1f);
             string link = Panel.Link;
             Assert.Contains(link, AboutText);
             Play.Tap("UI/About/ConfirmButton");
@@ -58,6 +59,7 @@ public class AboutTests
             Assert.Equal((int)GameCanvas.SCENE_INDEX.MAINMENU, Host.loadedScene);
             Play.Tap("UI/About/BackButton");
             Assert.Equal(AboutPanel.AboutTab.About, Panel.GetTab());
+            Assert.Equal(1f, Play.Get<GUIQuadObj>("UI/About/ConfirmButton").Tint.a);
             Assert.True(Play.Shown("UI/About/BGRed"));
         }
     }
