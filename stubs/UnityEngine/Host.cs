@@ -98,7 +98,6 @@ namespace UnityEngine
         public static void Frame()
         {
             if (pendingLoad >= 0) LoadScene(pendingLoad);
-            Time.deltaTime = FrameTime;
             Time.time += FrameTime;
             Input.current = pendingTouches.Count > 0 ? new Touch[] { pendingTouches.Dequeue() } : new Touch[0];
             List<MonoBehaviour> all = new List<MonoBehaviour>();

@@ -91,8 +91,6 @@ namespace UnityEngine
             live.Add(this);
         }
 
-        public GameObject() : this("New Game Object") { }
-
         public Transform transform { get { return ownTransform; } }
         public Collider collider { get { return GetComponent(typeof(Collider)) as Collider; } }
         public Renderer renderer { get { return GetComponent(typeof(Renderer)) as Renderer; } }
@@ -284,8 +282,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount { get { return children.Count; } }
-
         // Walks a copy of the children, so they can be destroyed on the way.
         public System.Collections.IEnumerator GetEnumerator()
         {
@@ -312,12 +308,6 @@ namespace UnityEngine
         private Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public void SetFloat(string property, float value) { floats[property] = value; }
-
-        public float GetFloat(string property)
-        {
-            float v;
-            return floats.TryGetValue(property, out v) ? v : 0f;
-        }
     }
 
     public class Renderer : Component

@@ -44,7 +44,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; internal set; }
-        public static float deltaTime { get; internal set; }
     }
 
     public static class Screen
@@ -73,7 +72,6 @@ namespace UnityEngine
         internal static HashSet<KeyCode> keys = new HashSet<KeyCode>();
 
         public static int touchCount { get { return current.Length; } }
-        public static Touch[] touches { get { return current; } }
         public static Touch GetTouch(int index) { return current[index]; }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
     }
@@ -134,8 +132,6 @@ namespace UnityEngine
                 return values;
             }
         }
-
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
         public static int GetInt(string key, int defaultValue = 0)
         {
