@@ -1,6 +1,6 @@
 // Plays the host for the game: starts at the main-menu scene, then reads one command a line from
-// standard input (tap, tapcell, touch, move, release, wait, pause, resume, screen) until the
-// input ends.
+// standard input (tap, tapcell, touch, move, release, wait, pause, resume, screen, play, about)
+// until the input ends.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -85,9 +85,28 @@ public static class Program
             case "screen":
                 Console.Write(Screen());
                 break;
+            // The main menu's own choices are not part of this code: these two stand in for them.
+            case "play":
+                {
+                    MainMenuPanel menu = MainMenu();
+                    GameCanvas.nextLevel = w.Length > 1 ? int.Parse(w[1], CultureInfo.InvariantCulture) : 0;
+                    menu.SwitchScene(GameCanvas.SCENE_INDEX.INGAME_01);
+                    Host.Wait(1f);
+                }
+                break;
+            case "about":
+                MainMenu().SetUI(MainMenuPanel.UI.About);
+                Host.Wait(0.25f);
+                break;
             default:
                 throw new ArgumentException("unknown command");
         }
+    }
+
+    private static MainMenuPanel MainMenu()
+    {
+        if (Host.loadedScene != (int)GameCanvas.SCENE_INDEX.MAINMENU) throw new ArgumentException("no main menu in this scene");
+        return (MainMenuPanel)GameObject.Find("UI/MainMenu").GetComponent(typeof(MainMenuPanel));
     }
 
     // The centre of a visible quad, or of a 3D object's first cell through the active camera.
