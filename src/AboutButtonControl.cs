@@ -128,7 +128,7 @@ public class AboutButtonControl : MonoBehaviour
 	/// </summary>
 	public void SetScaleChange(bool enable, int page) 
 	{ 
-		scaleChange = true;
+		scaleChange = enable;
 		scaleMax = 1.0f*scaleOriginal.x;
 		scaleMin = 0.95f*scaleOriginal.x;
 		quadObject.Scale = scaleOriginal;

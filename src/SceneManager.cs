@@ -454,6 +454,7 @@ public class SceneManager
         player2Score = playerProfile.LoadInt("player2Score");
         player1Chain = playerProfile.LoadInt("player1Chain");
         player2Chain = playerProfile.LoadInt("player2Chain");
+        chainTurn = playerProfile.LoadInt("chainTurn");
         if (playerProfile.LoadInt("firstblood") == 1)
         {
             firstblood = true;
@@ -463,8 +464,19 @@ public class SceneManager
             firstblood = false;
         }
         playMode = (Mode)playerProfile.LoadInt("playMode");
+        finishSetUp = playerProfile.LoadInt("finishSetUp") == 1;
         maxTurn = playerProfile.LoadInt("maxTurn");
         turnLimit = playerProfile.LoadInt("turnLimit");
+        // Attack records are not saved: each side gets an empty record for every turn up to the
+        // current one, since PushAttackRecord and ShowAttackRecord index them by turn.
+        while (player1AttackRecord.Count <= maxTurn - turnLimit)
+        {
+            player1AttackRecord.Add(new ArrayList());
+        }
+        while (player2AttackRecord.Count <= maxTurn - turnLimit)
+        {
+            player2AttackRecord.Add(new ArrayList());
+        }
         currentStage = playerProfile.LoadInt("currentStage");
         currentPhase = (Phase)playerProfile.LoadInt("currentPhase");
         actionPoint = playerProfile.LoadInt("actionPoint");
@@ -477,8 +489,10 @@ public class SceneManager
         {
             playLastShipMusic = false;
         }
+        medalList[0] = playerProfile.LoadInt("medal01");
+        medalList[1] = playerProfile.LoadInt("medal02");
+        medalList[2] = playerProfile.LoadInt("medal03");
         // Ships must already exist, as SetUpScene creates them, before their state is loaded.
-        // Medals are saved but not loaded here.
         for (int i = 1; i < 3; ++i)
         {
             for (int j = 1; j < allShip + 1; ++j)
@@ -2215,9 +2229,9 @@ public class SceneManager
     }
 
     /// <summary>
-    /// Counts down from 5 rather than allShip, so with 3 ships the count never reaches 1 unless...
-    /// it can reach 3 at minimum, and the music never triggers. It checks the enemy side first,
-    /// then the player side. playLastShipMusic latches so the music starts only once.
+    /// Counts down from allShip the sunk ships of a side; when one is left the music starts. It
+    /// checks the enemy side first, then the player side. playLastShipMusic latches so the music
+    /// starts only once.
     /// </summary>
     public void PlayLastShipMusic()
     {
@@ -2227,7 +2241,7 @@ public class SceneManager
         }
         int currentShipCount;
         int[] enemyShip;
-        currentShipCount = 5;
+        currentShipCount = allShip;
         enemyShip = enemyShipCount;
         for (int i = 0; i < this.allShip; ++i)
         {
@@ -2242,7 +2256,7 @@ public class SceneManager
             soundManager.PlayLastShip();
             return;
         }
-        currentShipCount = 5;
+        currentShipCount = allShip;
         enemyShip = playerShipCount;
         for (int i = 0; i < this.allShip; ++i)
         {
@@ -2367,6 +2381,7 @@ public class SceneManager
         playerProfile.SaveInt("player2Score", player2Score);
         playerProfile.SaveInt("player1Chain", player1Chain);
         playerProfile.SaveInt("player2Chain", player2Chain);
+        playerProfile.SaveInt("chainTurn", chainTurn);
         if (firstblood)
         {
             playerProfile.SaveInt("firstblood", 1);
@@ -2376,6 +2391,7 @@ public class SceneManager
             playerProfile.SaveInt("firstblood", 0);
         }
         playerProfile.SaveInt("playMode", (int)playMode);
+        playerProfile.SaveInt("finishSetUp", finishSetUp ? 1 : 0);
         playerProfile.SaveInt("maxTurn", maxTurn);
         playerProfile.SaveInt("turnLimit", turnLimit);
         playerProfile.SaveInt("currentStage", currentStage);

@@ -21,7 +21,7 @@ public class AttackTests
     }
 
     // A sea cell of the enemy board.
-    private static Vector2 Sea(SceneManager scene)
+    internal static Vector2 Sea(SceneManager scene)
     {
         Rect w = scene.GetWorldSize(SceneManager.Phase.Player2);
         for (float x = w.x; ; ++x)

@@ -120,4 +120,35 @@ public class RecordTests
         Assert.Equal(2, Play.Ship(2, 0).GetShipHit().Count);
         Assert.Equal(ShipController.ShipState.ShipSink, Play.Ship(2, 0).GetState());
     }
+
+    [Fact]
+    public void AMatchSavedRoundsInKeepsItsChainAndTakesShotsAfterLoading()
+    {
+        SceneManager scene = Play.StartPlaying();
+        for (int round = 0; round < 2; ++round)
+        {
+            Play.Tap("GUI/EndTurn");
+            Play.ComputerTurn();
+        }
+        List<Vector2> carrier = Play.Cells(Play.Ship(2, 4));
+        Play.FireAt(AttackTests.Sea(scene));
+        Play.FireAt(carrier[0]);
+        int score = scene.GetScore(SceneManager.Phase.Player1);
+        scene.SaveGame();
+
+        Play.StartProgram(true);
+        SceneManager loaded = Play.EnterMatch();
+        Play.Tap("TapToStart");
+        loaded.LoadGame();
+        loaded.SetGameState(loaded.inGameState);
+        Assert.Equal(18, loaded.GetTurnLimit());
+        Play.FireAt(carrier[1]);
+        Assert.Equal(SceneManager.GameState.Playing, loaded.inGameState);
+        Assert.Equal(2, Play.Ship(2, 4).GetShipHit().Count);
+        Assert.Equal(score + 50, loaded.GetScore(SceneManager.Phase.Player1));
+        Assert.Equal(2, loaded.GetActionPoint());
+        Play.Tap("GUI/EndTurn");
+        Play.ComputerTurn();
+        Assert.Equal(17, Play.Digits("GUI/Turn0", 2));
+    }
 }
