@@ -139,11 +139,7 @@ public class TurnTests
         Host.Wait(2.5f);
 
         Vector2 hit = Play.Cells(Play.Ship(2, 4))[0];
-        Rect enemy = scene.GetWorldSize(SceneManager.Phase.Player2);
-        Vector2 miss = new Vector2(-100, 0);
-        for (float x = enemy.x; miss.x < -99; ++x)
-            for (float z = enemy.y; z < enemy.y + enemy.height && miss.x < -99; ++z)
-                if (scene.CheckGridCell(SceneManager.Phase.Player2, new Vector2(x, z), SceneManager.CheckAction.CheckGrid) == 0) miss = new Vector2(x, z);
+        Vector2 miss = AttackTests.Sea(scene);
         Play.FireAt(hit);
         Play.FireAt(miss);
         Assert.Equal(100, scene.GetScore(SceneManager.Phase.Player1));
