@@ -88,8 +88,8 @@ public class InGamePanel : MonoBehaviour
 
 	/// <summary>
 	/// Order must match ButtonIndex. Awake finds each object as "GUI/" plus this name and registers
-	/// it at the same index. A mismatch makes index-based access such as allButton[11] reach the
-	/// wrong button.
+	/// it at the same index. A mismatch makes access by ButtonIndex, such as
+	/// allButton[(int)ButtonIndex.StartButton], reach the wrong button.
 	/// </summary>
 	string[] buttonName = new string[]
 	{
@@ -224,9 +224,9 @@ public class InGamePanel : MonoBehaviour
         actionList = new ArrayList();
 		allButton = new ArrayList();
 		
-		// 28 is the last index of buttonName and ButtonIndex. Adding a button needs the array, the
-		// enum and this bound changed together.
-		for (int i = 0; i <= 28; i++)
+		// PopupEndTurn is the last index of buttonName and ButtonIndex. Adding a button needs the
+		// array, the enum and this bound changed together.
+		for (int i = 0; i <= (int)ButtonIndex.PopupEndTurn; i++)
 		{
 			InGamePanel.ActionButton actionButton = new InGamePanel.ActionButton();
 			actionButton.actionButton = GameObject.Find("GUI/" + this.buttonName[i]);
@@ -244,8 +244,8 @@ public class InGamePanel : MonoBehaviour
 		}
 		
 		allFont = new ArrayList();
-		// 20 is the last index of FontName and FontIndex.
-		for (int i = 0; i <= 20; i++)
+		// Loading is the last index of FontName and FontIndex.
+		for (int i = 0; i <= (int)FontIndex.Loading; i++)
 		{
 			FontControl fontControl = (GameObject.Find("Font/" + this.FontName[i]).GetComponent(typeof(FontControl)) as FontControl);
 			allFont.Add(fontControl);
@@ -282,9 +282,9 @@ public class InGamePanel : MonoBehaviour
 		barSen = (GameObject.Find("InGameUI/GUI/Bar03").GetComponent(typeof(GUIQuadObj)) as GUIQuadObj);
 
 		bar = new GUIQuadObj[3];
-		bar[0] = (allButton[22] as InGamePanel.ActionButton).quadObj;
-		bar[1] = (allButton[23] as InGamePanel.ActionButton).quadObj;
-		bar[2] = (allButton[24] as InGamePanel.ActionButton).quadObj;
+		bar[0] = (allButton[(int)ButtonIndex.Bar01] as InGamePanel.ActionButton).quadObj;
+		bar[1] = (allButton[(int)ButtonIndex.Bar02] as InGamePanel.ActionButton).quadObj;
+		bar[2] = (allButton[(int)ButtonIndex.Bar03] as InGamePanel.ActionButton).quadObj;
 
 		nameBox = (GameObject.Find("InGameUI/Loading_Option/NameBox").GetComponent(typeof(GUIQuadObj)) as GUIQuadObj);
 		rankLine = (GameObject.Find("InGameUI/Loading_Option/RankLine").GetComponent(typeof(GUIQuadObj)) as GUIQuadObj);
@@ -327,8 +327,8 @@ public class InGamePanel : MonoBehaviour
 		// from UI_INDEX 0 to 4, so those entries must be the point slots.
 		for (int i = 0; i < 5; i++)
 		{
-			this.pointList[i] = (GameObject)UnityEngine.Object.Instantiate((allButton[1] as InGamePanel.ActionButton).actionButton);
-			(this.pointList[i].GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).SetPos(InterfaceBuilder.GetUIPos((InterfaceBuilder.UI_INDEX)(0 + i)));
+			this.pointList[i] = (GameObject)UnityEngine.Object.Instantiate((allButton[(int)ButtonIndex.ActionPoint] as InGamePanel.ActionButton).actionButton);
+			(this.pointList[i].GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_POINT01 + i));
 		}
 	}
 	
@@ -339,9 +339,9 @@ public class InGamePanel : MonoBehaviour
 		obj.transform.position = new Vector3(obj.transform.position.x, obj.transform.position.y, -1f);
 
 		(topBar.GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).Visible = true;
-		(allButton[8] as InGamePanel.ActionButton).quadObj.Visible = true;
-		(allButton[5] as InGamePanel.ActionButton).quadObj.Visible = true;
-		(allButton[1] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_ACTION_PT));
+		(allButton[(int)ButtonIndex.Pause] as InGamePanel.ActionButton).quadObj.Visible = true;
+		(allButton[(int)ButtonIndex.EndTurn] as InGamePanel.ActionButton).quadObj.Visible = true;
+		(allButton[(int)ButtonIndex.ActionPoint] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_ACTION_PT));
 		(playerBox.GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).Visible = true;
 
 		this.ShowScore(true);
@@ -351,11 +351,11 @@ public class InGamePanel : MonoBehaviour
 		{
 			// Score digits use UI_INDEX 6 to 9 and turn digits use 10 and 11, so that enum block
 			// must stay contiguous in this order.
-			score[i - 1].SetPos(InterfaceBuilder.GetUIPos((InterfaceBuilder.UI_INDEX)(6 + (i - 1))));
+			score[i - 1].SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_SCORE01 + (i - 1)));
 		}
 		for (int i = 1; i <= 2; i++)
 		{
-			turn[i - 1].SetPos(InterfaceBuilder.GetUIPos((InterfaceBuilder.UI_INDEX)(10 + (i - 1))));
+			turn[i - 1].SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_TURN01 + (i - 1)));
 		}
 
 		RestoreSetting();
@@ -379,7 +379,7 @@ public class InGamePanel : MonoBehaviour
 			(bgObjectUpperMirror.GetComponent(typeof(GUIQuadObj)) as
 			 GUIQuadObj).Visible = false;
 
-			(allButton[25] as InGamePanel.ActionButton).quadObj.Visible = false;
+			(allButton[(int)ButtonIndex.OptionBack] as InGamePanel.ActionButton).quadObj.Visible = false;
 
 			SetFontPos(FontIndex.Loading, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.LOADING_MAINMENU));
 			// On first load the player must tap to start. Later calls show the plain loading text
@@ -399,16 +399,16 @@ public class InGamePanel : MonoBehaviour
 				SetFontEnabled(FontIndex.Loading, true);
 				SetText(FontIndex.Loading, TextBuilder.GetText(TextBuilder.TEXT_STRING.LOADING));
 
-				(allButton[11] as InGamePanel.ActionButton).quadObj.Visible = false;
-				(allButton[3] as InGamePanel.ActionButton).quadObj.Visible = false;
+				(allButton[(int)ButtonIndex.StartButton] as InGamePanel.ActionButton).quadObj.Visible = false;
+				(allButton[(int)ButtonIndex.BackButton] as InGamePanel.ActionButton).quadObj.Visible = false;
 				this.ShowScore(false);
 				this.ShowTurn(false);
 				this.ShowTurnName(false);
 				(playerBox.GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).Visible = false;
 				
-				// Hides button quads 0 through 20, everything up to the medals. The option and
-				// keyboard buttons at 21 and above are handled by their own screens.
-				for (int i = 0; i <= 20; i++)
+				// Hides button quads up to the medals. The option and keyboard buttons after
+				// Medal03 are handled by their own screens.
+				for (int i = 0; i <= (int)ButtonIndex.Medal03; i++)
 				{
 					(allButton[i] as InGamePanel.ActionButton).quadObj.Visible = false;
 				}
@@ -496,7 +496,7 @@ public class InGamePanel : MonoBehaviour
 			SetText(FontIndex.Text16, TextBuilder.GetText(TextBuilder.TEXT_STRING.OPTION_RETURN_BUTTON));
 			SetFontPos(FontIndex.Text16, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.OPTION_RETURN_BUTTON));
 
-			(allButton[21] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_OPTION_RETURN_BUTTON));
+			(allButton[(int)ButtonIndex.OptionMain] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_OPTION_RETURN_BUTTON));
 			barSFX.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_OPTION_SFX_TOUCH));
 			barMusic.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_OPTION_MUSIC_TOUCH));
 			barSen.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_OPTION_SEN_TOUCH));
@@ -532,9 +532,9 @@ public class InGamePanel : MonoBehaviour
 				(underBox.GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).Visible =
 					false;
 				ActiveButton(false);
-				(allButton[21] as InGamePanel.ActionButton).quadObj.Visible = true;
-				(allButton[25] as InGamePanel.ActionButton).quadObj.Visible = true;
-				(allButton[11] as InGamePanel.ActionButton).quadObj.Visible = false;
+				(allButton[(int)ButtonIndex.OptionMain] as InGamePanel.ActionButton).quadObj.Visible = true;
+				(allButton[(int)ButtonIndex.OptionBack] as InGamePanel.ActionButton).quadObj.Visible = true;
+				(allButton[(int)ButtonIndex.StartButton] as InGamePanel.ActionButton).quadObj.Visible = false;
 				
 				if (this.currentOptionIndex == 2)
 				{
@@ -557,9 +557,9 @@ public class InGamePanel : MonoBehaviour
 				(underBox.GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).Visible =
 					this.drawUnderBox;
 				ActiveButton(true);
-				(allButton[21] as InGamePanel.ActionButton).quadObj.Visible = false;
-				(allButton[25] as InGamePanel.ActionButton).quadObj.Visible = false;
-				(allButton[11] as InGamePanel.ActionButton).quadObj.Visible = false;
+				(allButton[(int)ButtonIndex.OptionMain] as InGamePanel.ActionButton).quadObj.Visible = false;
+				(allButton[(int)ButtonIndex.OptionBack] as InGamePanel.ActionButton).quadObj.Visible = false;
+				(allButton[(int)ButtonIndex.StartButton] as InGamePanel.ActionButton).quadObj.Visible = false;
 
 				// Closing options redraws the points and then saves the slider widths as settings.
 				SetPoint();
@@ -586,7 +586,7 @@ public class InGamePanel : MonoBehaviour
 					// For example, a width of 75 on a bar of 150 gives Floor(50.0) = 50. The loop
 					// index doubles as the GAME_SETTING_FIELD value, so those fields must be SFX,
 					// Music, then Sen, in the order 0, 1, 2.
-					playerProfile.SetGameSetting(((PlayerProfile.GAME_SETTING_FIELD)i), (((int)Mathf.Floor(width / bar[0].Width * 100))));
+					playerProfile.SetGameSetting((PlayerProfile.GAME_SETTING_FIELD)i, (int)Mathf.Floor(width / bar[0].Width * 100));
 					
 				}
 			}
@@ -602,9 +602,9 @@ public class InGamePanel : MonoBehaviour
 				 GUIQuadObj).Visible = true;
 				DrawBackMenu(true);
 				ActiveButton(false);
-				(allButton[21] as InGamePanel.ActionButton).quadObj.Visible = false;
-				(allButton[25] as InGamePanel.ActionButton).quadObj.Visible = true;
-				(allButton[11] as InGamePanel.ActionButton).quadObj.Visible = true;
+				(allButton[(int)ButtonIndex.OptionMain] as InGamePanel.ActionButton).quadObj.Visible = false;
+				(allButton[(int)ButtonIndex.OptionBack] as InGamePanel.ActionButton).quadObj.Visible = true;
+				(allButton[(int)ButtonIndex.StartButton] as InGamePanel.ActionButton).quadObj.Visible = true;
 
 			}
 		}
@@ -663,7 +663,7 @@ public class InGamePanel : MonoBehaviour
 			// gives a width of 75. The centre is then placed half a width past barStartX so the
 			// left edge stays fixed.
 			temp.Width = (int)(bar[0].Width * playerProfile.GetGameSetting((PlayerProfile.GAME_SETTING_FIELD)i) / 100f);
-			temp.Location = new Vector2((((float)barStartX) + (temp.Width / 2)), temp.Location.y);
+			temp.Location = new Vector2(barStartX + temp.Width / 2, temp.Location.y);
 		}
 	}
 	
@@ -786,18 +786,18 @@ public class InGamePanel : MonoBehaviour
 		}
 		// temp.Width / 2 is integer division, so CeilToInt has nothing to round. A width of 101
 		// gives 50. This keeps the slider's left edge anchored at barStartX.
-		temp.Location = new Vector2((float)this.barStartX + (Mathf.CeilToInt((float)(temp.Width / 2)) * temp.Scale.x), temp.Location.y);
+		temp.Location = new Vector2(this.barStartX + Mathf.CeilToInt(temp.Width / 2) * temp.Scale.x, temp.Location.y);
 
 		currentBarWidth = temp.Width;
 		// Only Bar01 and Bar02 drive live volume. Bar03 updates only its width, which DrawOption
 		// saves as the third game setting.
 		if (index == InGamePanel.ButtonIndex.Bar01)
 		{
-			soundManager.SetMasterVolume(SoundManager.SoundType.SFX, currentBarWidth / (float)bar[0].Width);
+			soundManager.SetMasterVolume(SoundManager.SoundType.SFX, currentBarWidth / bar[0].Width);
 		}
 		else if (index == InGamePanel.ButtonIndex.Bar02)
 		{
-			soundManager.SetMasterVolume(SoundManager.SoundType.BGMusic, currentBarWidth / (float)bar[0].Width);
+			soundManager.SetMasterVolume(SoundManager.SoundType.BGMusic, currentBarWidth / bar[0].Width);
 		}
 	}
 	
@@ -918,8 +918,8 @@ public class InGamePanel : MonoBehaviour
 		SetText(FontIndex.Rank10Score, score);
 		SetFontPos(FontIndex.Rank10Score, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.INGAME_RANK_SCORE2));
 
-		(allButton[11] as InGamePanel.ActionButton).quadObj.Visible = true;
-		(allButton[11] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_RANK_BUTTON));
+		(allButton[(int)ButtonIndex.StartButton] as InGamePanel.ActionButton).quadObj.Visible = true;
+		(allButton[(int)ButtonIndex.StartButton] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_RANK_BUTTON));
 	}
 	
 	void Update()
@@ -963,8 +963,8 @@ public class InGamePanel : MonoBehaviour
 				SetFontColor(FontIndex.Text16_2, new Color(1f, 1f, 1f, 1f));
 				SetFontColor(FontIndex.Text27, new Color(1f, 1f, 1f, 1f));
 		
-				Color temp = (allButton[28] as InGamePanel.ActionButton).quadObj.Tint;
-				(allButton[28] as InGamePanel.ActionButton).quadObj.Tint = new Color(temp.r, temp.g, temp.b, 1f);
+				Color temp = (allButton[(int)ButtonIndex.PopupEndTurn] as InGamePanel.ActionButton).quadObj.Tint;
+				(allButton[(int)ButtonIndex.PopupEndTurn] as InGamePanel.ActionButton).quadObj.Tint = new Color(temp.r, temp.g, temp.b, 1f);
 				
 				if (scene.inGameState == SceneManager.GameState.PlayingMsg)
 				{
@@ -1007,8 +1007,8 @@ public class InGamePanel : MonoBehaviour
 				SetFontColor(FontIndex.Text16_2, new Color(1f, 1f, 1f, i));
 				SetFontColor(FontIndex.Text27, new Color(1f, 1f, 1f, i));
 		
-				Color temp = (allButton[28] as InGamePanel.ActionButton).quadObj.Tint;
-				(allButton[28] as InGamePanel.ActionButton).quadObj.Tint = new Color(temp.r, temp.g, temp.b, i);
+				Color temp = (allButton[(int)ButtonIndex.PopupEndTurn] as InGamePanel.ActionButton).quadObj.Tint;
+				(allButton[(int)ButtonIndex.PopupEndTurn] as InGamePanel.ActionButton).quadObj.Tint = new Color(temp.r, temp.g, temp.b, i);
 				if (currentTime > fadeOutTime * 0.8f)
 				{
 					i = Mathf.Lerp(0.4f, 0f, currentTime - fadeOutTime * 0.8f);
@@ -1032,8 +1032,8 @@ public class InGamePanel : MonoBehaviour
 
 			uiState = InGamePanel.InGameUI.WaitSwapPlayer;
 			actionList = new ArrayList();
-			actionList.Add(this.allButton[11]);
-			actionList.Add(this.allButton[3]);
+			actionList.Add(this.allButton[(int)ButtonIndex.StartButton]);
+			actionList.Add(this.allButton[(int)ButtonIndex.BackButton]);
 			(actionList[1] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_BACK_BUTTON));
 
 			(bgObject.GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).Visible = true;
@@ -1045,18 +1045,18 @@ public class InGamePanel : MonoBehaviour
 			 GUIQuadObj).Visible = true;
 			(underBox.GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).Visible = false;
 			blackLayer.color = new Color(0f, 0f, 0f, 0.4f);
-			// num is the current player's number, counting from 1. num2 is the other player. For
-			// example, phase 0 gives 1 and 2, and phase 1 gives 2 and 1.
-			int num = (int)scene.GetCurrentPhase() + 1;
-			int num2 = ((int)scene.GetCurrentPhase() + 1) % 2 + 1;
+			// player is the current player's number, counting from 1, and otherPlayer the other's.
+			// For example, phase 0 gives 1 and 2, and phase 1 gives 2 and 1.
+			int player = (int)scene.GetCurrentPhase() + 1;
+			int otherPlayer = ((int)scene.GetCurrentPhase() + 1) % 2 + 1;
 			string text;
 			if (scene.GetFinishSetup())
 			{
 				if (scene.GetPlayMode() == SceneManager.Mode.Battle)
 				{
 					text = TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_TURN_OVER_MSG);
-					text = text.Replace("%1", string.Empty + num);
-					text = text.Replace("%2", string.Empty + num2);
+					text = text.Replace("%1", string.Empty + player);
+					text = text.Replace("%2", string.Empty + otherPlayer);
 					SetText(FontIndex.Text16, text);
 					SetFontPos(FontIndex.Text16, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.INGAME_TURN_OVER_MSG));
 				}
@@ -1073,7 +1073,7 @@ public class InGamePanel : MonoBehaviour
 			}
 			else if (scene.GetPlayMode() == SceneManager.Mode.Battle)
 			{
-				if ((int)scene.GetCurrentPhase() == 0)
+				if (scene.GetCurrentPhase() == SceneManager.Phase.Player1)
 				{
 					SetText(FontIndex.Text16, TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_BATTLE_PLAYER2_TURN));
 					SetFontPos(FontIndex.Text16, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.INGAME_BATTLE_PLAYER2_TURN));
@@ -1088,7 +1088,7 @@ public class InGamePanel : MonoBehaviour
 			{
 				SetText(FontIndex.Text16, TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_SETUP_END_MSG));
 				SetFontPos(FontIndex.Text16, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.INGAME_SETUP_END_MSG));
-				(allButton[2] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 1f);
+				(allButton[(int)ButtonIndex.AttackButton] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 1f);
 			}
 			SetText(FontIndex.Button, TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_TURN_BUTTON));
 			SetFontPos(FontIndex.Button, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.INGAME_TURN_BUTTON));
@@ -1105,7 +1105,7 @@ public class InGamePanel : MonoBehaviour
            
 			
 			uiState = InGamePanel.InGameUI.SwapPlayer;
-			(allButton[28] as InGamePanel.ActionButton).quadObj.Visible = false;
+			(allButton[(int)ButtonIndex.PopupEndTurn] as InGamePanel.ActionButton).quadObj.Visible = false;
 
 			(bgObject.GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).Visible = false;
 			(bgObjectMirror.GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).Visible =
@@ -1148,13 +1148,13 @@ public class InGamePanel : MonoBehaviour
 			{
 				if (!scene.GetFinishSetup())
 				{
-					(allButton[28] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_END_TURN));
-					(allButton[28] as InGamePanel.ActionButton).quadObj.Visible = true;
-					// This reuses num, declared in the WaitSwapPlayer case. Switch sections share
-					// one scope, so num is only assigned here, not carried over.
-					num = (int)scene.GetCurrentPhase() + 1;
+					(allButton[(int)ButtonIndex.PopupEndTurn] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_END_TURN));
+					(allButton[(int)ButtonIndex.PopupEndTurn] as InGamePanel.ActionButton).quadObj.Visible = true;
+					// This reuses player, declared in the WaitSwapPlayer case. Switch sections
+					// share one scope, so player is only assigned here, not carried over.
+					player = (int)scene.GetCurrentPhase() + 1;
 					text = TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_BATTLE_SETUP_BEGIN_MSG1);
-					text = text.Replace("%1", string.Empty + num);
+					text = text.Replace("%1", string.Empty + player);
 					SetText(FontIndex.Text16, text);
 					SetFontPos(FontIndex.Text16, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.INGAME_BATTLE_SETUP_BEGIN_MSG1));
 					SetText(FontIndex.Text16_2, TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_BATTLE_SETUP_BEGIN_MSG2));
@@ -1170,8 +1170,8 @@ public class InGamePanel : MonoBehaviour
 			{
 				SetText(FontIndex.Text16, TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_SETUP_BEGIN_MSG1));
 				SetText(FontIndex.Text16_2, TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_SETUP_BEGIN_MSG2));
-				(allButton[28] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_END_TURN));
-				(allButton[28] as InGamePanel.ActionButton).quadObj.Visible = true;
+				(allButton[(int)ButtonIndex.PopupEndTurn] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_END_TURN));
+				(allButton[(int)ButtonIndex.PopupEndTurn] as InGamePanel.ActionButton).quadObj.Visible = true;
 				SetFontPos(FontIndex.Text16, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.INGAME_SETUP_BEGIN_MSG1));
 				SetFontPos(FontIndex.Text16_2, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.INGAME_SETUP_BEGIN_MSG2));
 			}
@@ -1201,7 +1201,7 @@ public class InGamePanel : MonoBehaviour
 				SetText(FontIndex.Text16, string.Empty);
 			}
 			blackLayer.color = new Color(0f, 0f, 0f, 0f);
-			(allButton[28] as InGamePanel.ActionButton).quadObj.Visible = false;
+			(allButton[(int)ButtonIndex.PopupEndTurn] as InGamePanel.ActionButton).quadObj.Visible = false;
 			if (underBox)
 			{
 				(underBox.GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).Visible =
@@ -1247,7 +1247,7 @@ public class InGamePanel : MonoBehaviour
 					mMatShip[k].SetFloat("_Transparent", 1f);
 				}
 			}
-			if ((int)scene.GetCurrentPhase() == 0)
+			if (scene.GetCurrentPhase() == SceneManager.Phase.Player1)
 			{
 				mMatShip[0].SetFloat("_Transparent", 1f);
 				mMatShip[1].SetFloat("_Transparent", 1f);
@@ -1282,9 +1282,9 @@ public class InGamePanel : MonoBehaviour
 			actionList = new ArrayList();
 			// actionList order is significant. SetPoint and TouchController refer to entries by
 			// position, for example actionList[2] is AttackButton here.
-			actionList.Add(this.allButton[3]);
-			actionList.Add(allButton[7]);
-			actionList.Add(allButton[2]);
+			actionList.Add(this.allButton[(int)ButtonIndex.BackButton]);
+			actionList.Add(allButton[(int)ButtonIndex.MoveButton]);
+			actionList.Add(allButton[(int)ButtonIndex.AttackButton]);
 			(actionList[2] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 0.5f);
 				(actionList[0] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_ACTION_BACK));
 
@@ -1295,17 +1295,17 @@ public class InGamePanel : MonoBehaviour
 			uiState = InGamePanel.InGameUI.TargetShipFull;
 			(underBox.GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).Visible = true;
 			actionList = new ArrayList();
-			actionList.Add(allButton[3]);
-			actionList.Add(allButton[7]);
-			(allButton[3] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_ACTION_BACK));
-			actionList.Add(allButton[2]);
-				(allButton[13] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_ACTION_WEAPON));
+			actionList.Add(allButton[(int)ButtonIndex.BackButton]);
+			actionList.Add(allButton[(int)ButtonIndex.MoveButton]);
+			(allButton[(int)ButtonIndex.BackButton] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_ACTION_BACK));
+			actionList.Add(allButton[(int)ButtonIndex.AttackButton]);
+				(allButton[(int)ButtonIndex.Weapon01] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_ACTION_WEAPON));
 			if ((scene.GetTargetShip().GetComponent(typeof(ShipController)) as ShipController).GetState() == ShipController.ShipState.ShipSink)
 			{
 				(actionList[1] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 0.5f);
 				(actionList[2] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 0.5f);
 			}
-			if ((int)scene.GetCurrentPhase() == 0)
+			if (scene.GetCurrentPhase() == SceneManager.Phase.Player1)
 			{
 				// Dims every ship of the current player to 0.5, then restores the targeted ship to
 				// full opacity. The match relies on the exact GameObject names used when the
@@ -1368,34 +1368,34 @@ public class InGamePanel : MonoBehaviour
 		case SceneManager.GameState.MoveShip:
 			uiState = InGamePanel.InGameUI.MoveShip;
 			actionList = new ArrayList();
-			actionList.Add(allButton[3]);
-			actionList.Add(allButton[4]);
+			actionList.Add(allButton[(int)ButtonIndex.BackButton]);
+			actionList.Add(allButton[(int)ButtonIndex.DropButton]);
 			// Positions 2 and 3 are RotateRight then RotateLeft. SetPoint dims actionList[1]
 			// (Drop) when no points remain.
-			actionList.Add(allButton[10]);
-			actionList.Add(allButton[9]);
+			actionList.Add(allButton[(int)ButtonIndex.RotateRight]);
+			actionList.Add(allButton[(int)ButtonIndex.RotateLeft]);
 			(underBox.GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).Visible = true;
 			break;
 		case SceneManager.GameState.SelectWeapon:
 			uiState = InGamePanel.InGameUI.SelectWeapon;
 			actionList = new ArrayList();
-			actionList.Add(allButton[3]);
-			actionList.Add(allButton[13]);
-				(allButton[13] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_ACTION_MOVE));
-			actionList.Add(allButton[14]);
+			actionList.Add(allButton[(int)ButtonIndex.BackButton]);
+			actionList.Add(allButton[(int)ButtonIndex.Weapon01]);
+				(allButton[(int)ButtonIndex.Weapon01] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_ACTION_MOVE));
+			actionList.Add(allButton[(int)ButtonIndex.Weapon02]);
 			(underBox.GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).Visible = true;
 			break;
 		case SceneManager.GameState.AttackShip:
 			uiState = InGamePanel.InGameUI.AttackShip;
 			shipType = (scene.GetTargetShip().GetComponent(typeof(ShipController)) as ShipController).shipType;
 			actionList = new ArrayList();
-			actionList.Add(allButton[3]);
+			actionList.Add(allButton[(int)ButtonIndex.BackButton]);
 			// Order is Back, Fire, Weapon01, Weapon02. SetPoint dims [3] when points are below the
 			// ship size and dims [2] at 1 point or less.
-			actionList.Add(allButton[6]);
-			actionList.Add(allButton[13]);
-				(allButton[13] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_ACTION_MOVE));
-			actionList.Add(allButton[14]);
+			actionList.Add(allButton[(int)ButtonIndex.FireButton]);
+			actionList.Add(allButton[(int)ButtonIndex.Weapon01]);
+				(allButton[(int)ButtonIndex.Weapon01] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_ACTION_MOVE));
+			actionList.Add(allButton[(int)ButtonIndex.Weapon02]);
 			(underBox.GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).Visible = true;
 			break;
 		case SceneManager.GameState.BombFlying:
@@ -1430,7 +1430,7 @@ public class InGamePanel : MonoBehaviour
 			// be reset before medal messages are appended.
 			text = string.Empty;
 			actionList = new ArrayList();
-			actionList.Add(allButton[11]);
+			actionList.Add(allButton[(int)ButtonIndex.StartButton]);
 			(bgObject.GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).Visible = true;
 			(bgObjectMirror.GetComponent(typeof(GUIQuadObj)) as GUIQuadObj).Visible =
 				true;
@@ -1444,7 +1444,7 @@ public class InGamePanel : MonoBehaviour
 			SetFontColor(FontIndex.Text27, new Color(1f, 0.82f, 0f, 1f));
 
 			int winPlayer = (int)scene.GetWinPlayer();
-			int num5 = winPlayer + 1;
+			int winnerNumber = winPlayer + 1;
 			if (scene.GetPlayMode() == SceneManager.Mode.Single)
 			{
 				// Values 0 and 1 are the two winners. Any other value is treated as a draw.
@@ -1465,7 +1465,7 @@ public class InGamePanel : MonoBehaviour
 							// ButtonIndex 15: 15 and 16, 17 and 18, 19 and 20. medalList[k]
 							// selects which of the pair to show for medal k, so its values must be
 							// 0 or 1.
-							GetQuadObj(15 + medalList[k] + k * 2).Visible = true;
+							GetQuadObj((int)ButtonIndex.Medal01Back + medalList[k] + k * 2).Visible = true;
 						}
 						if (medalCount == 1)
 						{
@@ -1485,7 +1485,7 @@ public class InGamePanel : MonoBehaviour
 						for (int k = 0; k < 3; k++)
 						{
 							// With no medals, only the Back quads (15, 17, 19) are shown.
-							GetQuadObj(15 + k * 2).Visible = true;
+							GetQuadObj((int)ButtonIndex.Medal01Back + k * 2).Visible = true;
 						}
 					}
 					if (winPlayer == 0)
@@ -1507,15 +1507,15 @@ public class InGamePanel : MonoBehaviour
 					SetFontPos(FontIndex.Text16, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.INGAME_NO_MEDAL));
 					for (int k = 0; k < 3; k++)
 					{
-						GetQuadObj(15 + k * 2).Visible = true;
+						GetQuadObj((int)ButtonIndex.Medal01Back + k * 2).Visible = true;
 					}
 				}
-				string text2 = TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_PLAYER_SCORE);
-				text2 = text2.Replace("%1", "1");
+				string scoreText = TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_PLAYER_SCORE);
+				scoreText = scoreText.Replace("%1", "1");
 				// Single-player score is zero-padded to four digits, for example 42 shows as
 				// "0042". The battle branch below appends the raw number.
-				text2 += scene.GetScore(SceneManager.Phase.Player1).ToString("d4");
-				SetText(FontIndex.Player1Score, text2);
+				scoreText += scene.GetScore(SceneManager.Phase.Player1).ToString("d4");
+				SetText(FontIndex.Player1Score, scoreText);
 				SetFontPos(FontIndex.Player1Score, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.INGAME_PLAYER_SCORE));
 				SetText(FontIndex.Text16, text);
 			}
@@ -1523,9 +1523,9 @@ public class InGamePanel : MonoBehaviour
 			{
 				if (winPlayer < 2 && winPlayer >= 0)
 				{
-					string text3 = TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_PLAYER_WIN);
-					text3 = text3.Replace("%1", string.Empty + num5);
-					SetText(FontIndex.Text27, text3);
+					string winText = TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_PLAYER_WIN);
+					winText = winText.Replace("%1", string.Empty + winnerNumber);
+					SetText(FontIndex.Text27, winText);
 					SetFontPos(FontIndex.Text27, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.INGAME_PLAYER_WIN));
 				}
 				else
@@ -1535,15 +1535,15 @@ public class InGamePanel : MonoBehaviour
 					SetText(FontIndex.Text27, TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_PLAYER_DRAW));
 					SetFontPos(FontIndex.Text27, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.INGAME_PLAYER_DRAW));
 				}
-				string text4 = TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_PLAYER_SCORE);
-				text4 = text4.Replace("%1", "1");
-				text4 += scene.GetScore(SceneManager.Phase.Player1);
-				SetText(FontIndex.Player1Score, text4);
+				string scoreText = TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_PLAYER_SCORE);
+				scoreText = scoreText.Replace("%1", "1");
+				scoreText += scene.GetScore(SceneManager.Phase.Player1);
+				SetText(FontIndex.Player1Score, scoreText);
 				SetFontPos(FontIndex.Player1Score, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.INGAME_BATTLE_PLAYER1_SCORE));
-				text4 = TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_PLAYER_SCORE);
-				text4 = text4.Replace("%1", "2");
-				text4 += scene.GetScore(SceneManager.Phase.Player2);
-				SetText(FontIndex.Player2Score, text4);
+				scoreText = TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_PLAYER_SCORE);
+				scoreText = scoreText.Replace("%1", "2");
+				scoreText += scene.GetScore(SceneManager.Phase.Player2);
+				SetText(FontIndex.Player2Score, scoreText);
 				SetFontPos(FontIndex.Player2Score, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.INGAME_BATTLE_PLAYER2_SCORE));
 			}
 			break;
@@ -1556,8 +1556,8 @@ public class InGamePanel : MonoBehaviour
 			for (int i = 0; i < 3; i++)
 			{
 				// Hides both the Back and front quad of all three medals before name entry.
-				GetQuadObj(15 + i * 2).Visible = false;
-				GetQuadObj(16 + i * 2).Visible = false;
+				GetQuadObj((int)ButtonIndex.Medal01Back + i * 2).Visible = false;
+				GetQuadObj((int)ButtonIndex.Medal01 + i * 2).Visible = false;
 			}
 			touchController.enabled = true;
             
@@ -1572,10 +1572,10 @@ public class InGamePanel : MonoBehaviour
 			SetText(FontIndex.Button, TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_INPUT_BUTTON));
 			SetFontPos(FontIndex.Button, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.INGAME_INPUT_BUTTON));
 			nameBox.Visible = true;
-			(allButton[11] as InGamePanel.ActionButton).quadObj.Visible = true;
-			(allButton[11] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_INPUT_BUTTON));
-			(allButton[27] as InGamePanel.ActionButton).quadObj.Visible = true;
-			(allButton[26] as InGamePanel.ActionButton).quadObj.Visible = true;
+			(allButton[(int)ButtonIndex.StartButton] as InGamePanel.ActionButton).quadObj.Visible = true;
+			(allButton[(int)ButtonIndex.StartButton] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_INPUT_BUTTON));
+			(allButton[(int)ButtonIndex.ShiftButton] as InGamePanel.ActionButton).quadObj.Visible = true;
+			(allButton[(int)ButtonIndex.DeleteButton] as InGamePanel.ActionButton).quadObj.Visible = true;
 			if (cap)
 			{
 				SetText(FontIndex.KeyBoard01, TextBuilder.GetText(TextBuilder.TEXT_STRING.KEYBOARD_UPPER_ROW1));
@@ -1601,10 +1601,10 @@ public class InGamePanel : MonoBehaviour
 			SetText(FontIndex.KeyBoard02, string.Empty);
 			SetText(FontIndex.KeyBoard03, string.Empty);
 			SetText(FontIndex.KeyBoard04, string.Empty);
-			(allButton[11] as InGamePanel.ActionButton).quadObj.Visible = false;
-			(allButton[11] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_INPUT_BUTTON));
-			(allButton[27] as InGamePanel.ActionButton).quadObj.Visible = false;
-			(allButton[26] as InGamePanel.ActionButton).quadObj.Visible = false;
+			(allButton[(int)ButtonIndex.StartButton] as InGamePanel.ActionButton).quadObj.Visible = false;
+			(allButton[(int)ButtonIndex.StartButton] as InGamePanel.ActionButton).quadObj.SetPos(InterfaceBuilder.GetUIPos(InterfaceBuilder.UI_INDEX.INGAME_INPUT_BUTTON));
+			(allButton[(int)ButtonIndex.ShiftButton] as InGamePanel.ActionButton).quadObj.Visible = false;
+			(allButton[(int)ButtonIndex.DeleteButton] as InGamePanel.ActionButton).quadObj.Visible = false;
 			nameBox.Visible = false;
 			DrawRank(true);
 			break;
@@ -1617,13 +1617,13 @@ public class InGamePanel : MonoBehaviour
 		}
 		if (!GetPauseEndValid())
 		{
-			(allButton[8] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 0.5f);
-			(allButton[5] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 0.5f);
+			(allButton[(int)ButtonIndex.Pause] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 0.5f);
+			(allButton[(int)ButtonIndex.EndTurn] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 0.5f);
 		}
 		else
 		{
-			(allButton[8] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 1f);
-			(allButton[5] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 1f);
+			(allButton[(int)ButtonIndex.Pause] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 1f);
+			(allButton[(int)ButtonIndex.EndTurn] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 1f);
 		}
 		// Always re-enables the buttons of the new actionList, since the method starts by hiding
 		// the previous list.
@@ -1641,14 +1641,14 @@ public class InGamePanel : MonoBehaviour
 		// Shows one point quad per action point, up to five. Extra points beyond five are not
 		// drawn.
 		int actionPoint = scene.GetActionPoint();
-		int num = 1;
+		int cost = 1;
 		if (uiState == InGamePanel.InGameUI.AttackShip)
 		{
 			// Firing a non-bomb weapon costs the ship's size in points. Moving and bombing cost 1.
-			// The top num visible points blink to preview the cost.
+			// The top cost visible points blink to preview it.
 			if ((scene.GetTargetShip().GetComponent(typeof(ShipController)) as ShipController).GetCurrentWeapon() != ShipController.MineWeapon.Bomb)
 			{
-				num = shipData.GetShipSize(shipType);
+				cost = shipData.GetShipSize(shipType);
 			}
 		}
 		for (int i = 0; i < 5; i++)
@@ -1659,14 +1659,14 @@ public class InGamePanel : MonoBehaviour
 				(pointList[i].GetComponent(typeof(ButtonControl)) as ButtonControl).SetAlphaChange(false);
 				if (uiState == InGamePanel.InGameUI.MoveShip)
 				{
-					// Blinks the last num points. For example, 4 points and cost 2 blink points at
+					// Blinks the last cost points. For example, 4 points and cost 2 blink points at
 					// indices 2 and 3.
-					if (i > actionPoint - 1 - num)
+					if (i > actionPoint - 1 - cost)
 					{
 						(pointList[i].GetComponent(typeof(ButtonControl)) as ButtonControl).SetAlphaChange(true);
 					}
 				}
-				else if (uiState == InGamePanel.InGameUI.AttackShip && i > actionPoint - 1 - num)
+				else if (uiState == InGamePanel.InGameUI.AttackShip && i > actionPoint - 1 - cost)
 				{
 					(pointList[i].GetComponent(typeof(ButtonControl)) as ButtonControl).SetAlphaChange(true);
 				}
@@ -1678,15 +1678,15 @@ public class InGamePanel : MonoBehaviour
 		}
 		if (actionPoint <= 0 && scene.inGameState == SceneManager.GameState.Playing)
 		{
-			((allButton[5] as InGamePanel.ActionButton).actionButton.GetComponent(typeof(ButtonControl)) as ButtonControl).SetScaleChange(true,
+			((allButton[(int)ButtonIndex.EndTurn] as InGamePanel.ActionButton).actionButton.GetComponent(typeof(ButtonControl)) as ButtonControl).SetScaleChange(true,
 				false);
-			int num2 = 1;
+			int button = 1;
 			// Starts at 1 so the Back button, which is always first, stays at full tint when
 			// points run out.
-			while (num2 < actionList.Count)
+			while (button < actionList.Count)
 			{
-				(actionList[num2] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 0.5f);
-				num2++;
+				(actionList[button] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 0.5f);
+				button++;
 			}
 		}
 		else
@@ -1720,7 +1720,7 @@ public class InGamePanel : MonoBehaviour
 			{
 				(actionList[2] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 0.5f);
 			}
-			((allButton[5] as InGamePanel.ActionButton).actionButton.GetComponent(typeof(ButtonControl)) as ButtonControl).SetScaleChange(false,
+			((allButton[(int)ButtonIndex.EndTurn] as InGamePanel.ActionButton).actionButton.GetComponent(typeof(ButtonControl)) as ButtonControl).SetScaleChange(false,
 				false);
 		}
 	}
@@ -1739,7 +1739,7 @@ public class InGamePanel : MonoBehaviour
 					(actionList[i] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 1f);
 				}
 			}
-			(allButton[3] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 1f);
+			(allButton[(int)ButtonIndex.BackButton] as InGamePanel.ActionButton).quadObj.Tint = new Color(1f, 1f, 1f, 1f);
 		}
 	}
 	
@@ -1750,41 +1750,41 @@ public class InGamePanel : MonoBehaviour
 	
 	public void MapInt(bool isScore, int number)
 	{
-		int num = 0;
+		int place = 0;
 		if (isScore)
 		{
 			this.ShowScore(true);
-			num = 0;
-			while (num < 4)
+			place = 0;
+			while (place < 4)
 			{
-				// Extracts the digit at position num. For number=1234 and num=2, 1234 % 1000 =
+				// Extracts the digit at position place. For number=1234 and place=2, 1234 % 1000 =
 				// 234, and Floor(234/100) = 2. Digits fill the array from the right, at index 3 -
-				// num. Any value of 10000 or more loses its high digits, because only four places
+				// place. Any value of 10000 or more loses its high digits, because only four places
 				// are shown.
-				int num2 = number % (int)Mathf.Pow(10f, (float)(num + 1));
-				if (num > 0)
+				int digit = number % (int)Mathf.Pow(10f, place + 1);
+				if (place > 0)
 				{
-					num2 = Mathf.FloorToInt(num2 / Mathf.Pow(10f, (float)num));
+					digit = Mathf.FloorToInt(digit / Mathf.Pow(10f, place));
 				}
-				MapDigit(true, 3 - num, num2);
-				num++;
+				MapDigit(true, 3 - place, digit);
+				place++;
 			}
 		}
 		else
 		{
 			this.ShowTurn(true);
-			num = 0;
-			while (num < 2)
+			place = 0;
+			while (place < 2)
 			{
 				// Same extraction for the two turn digits. For example, 7 shows as 0 and 7, and
 				// values of 100 or more wrap.
-				int num3 = number % (int)Mathf.Pow(10f, (float)(num + 1));
-				if (num > 0)
+				int digit = number % (int)Mathf.Pow(10f, place + 1);
+				if (place > 0)
 				{
-					num3 = Mathf.FloorToInt(num3 / Mathf.Pow(10f, (float)num));
+					digit = Mathf.FloorToInt(digit / Mathf.Pow(10f, place));
 				}
-				MapDigit(false, 1 - num, num3);
-				num++;
+				MapDigit(false, 1 - place, digit);
+				place++;
 			}
 		}
 	}
@@ -1967,7 +1967,7 @@ public class InGamePanel : MonoBehaviour
 			SetFontPos(FontIndex.TurnName, TextBuilder.GetTextPos(TextBuilder.TEXT_STRING.INGAME_PLAYER1_NAME));
 			if (scene.GetPlayMode() == SceneManager.Mode.Battle)
 			{
-				if ((int)scene.GetCurrentPhase() == 0)
+				if (scene.GetCurrentPhase() == SceneManager.Phase.Player1)
 				{
 					SetText(FontIndex.TurnName, TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_PLAYER1_NAME));
 					// Player 1 is always drawn in blue and player 2 or the computer in red. The
@@ -1980,7 +1980,7 @@ public class InGamePanel : MonoBehaviour
 					SetText(FontIndex.TurnName, TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_PLAYER2_NAME));
 				}
 			}
-			else if ((int)scene.GetCurrentPhase() == 0)
+			else if (scene.GetCurrentPhase() == SceneManager.Phase.Player1)
 			{
 				SetText(FontIndex.TurnName, TextBuilder.GetText(TextBuilder.TEXT_STRING.INGAME_PLAYER1_NAME));
 				SetFontColor(FontIndex.TurnName, new Color(0.13725491f, 0.7294118f, 0.9764706f, 1f));
@@ -1999,10 +1999,10 @@ public class InGamePanel : MonoBehaviour
 	
 	public bool GetPauseEndValid()
 	{
-		// Pause and end turn count as valid only for GameState values 2 through 9, excluding
-		// MoveShip and PlayingMsg. This relies on the numeric order of SceneManager.GameState, so
-		// reordering that enum changes which states allow pausing.
-		return (int)scene.inGameState >= 2 && (int)scene.inGameState <= 9 && scene.inGameState != SceneManager.GameState.MoveShip
+		// Pause and end turn count as valid only for GameState values SetUp through SelectWeapon,
+		// excluding MoveShip and PlayingMsg. This relies on the numeric order of
+		// SceneManager.GameState, so reordering that enum changes which states allow pausing.
+		return scene.inGameState >= SceneManager.GameState.SetUp && scene.inGameState <= SceneManager.GameState.SelectWeapon && scene.inGameState != SceneManager.GameState.MoveShip
 		&& scene.inGameState != SceneManager.GameState.PlayingMsg;
 	}
 	
@@ -2010,7 +2010,7 @@ public class InGamePanel : MonoBehaviour
 	{
 		// Clears fonts 0 through 18 only. PauseText and Loading at 19 and 20 are left alone, so
 		// the loading text set right after survives.
-		for (int i = 0; i <= 18; i++)
+		for (int i = 0; i <= (int)FontIndex.TurnName; i++)
 		{
 			SetText((InGamePanel.FontIndex)i, string.Empty);
 		}
