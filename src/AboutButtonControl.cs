@@ -47,44 +47,44 @@ public class AboutButtonControl : MonoBehaviour
 		// Blinking takes precedence: while alpha changes, no scale pulse runs.
 		if(alphaChange == true)
 		{
-			Color ColorChange = quadObject.Tint;
+			Color color = quadObject.Tint;
 
 			if(fadeDir == true)
 			{
 				// Alpha bounces between 0 and 1 in steps of 0.15, about 7 frames each way.
-				ColorChange.a-=fadeSpeed;
+				color.a-=fadeSpeed;
 				
-				if(ColorChange.a <= 0)
+				if(color.a <= 0)
 				{
-					ColorChange.a = 0;
+					color.a = 0;
 					fadeDir = false;
 				}
 			}
 			else
 			{
-				ColorChange.a+=fadeSpeed;
+				color.a+=fadeSpeed;
 				
-				if(ColorChange.a >= 1)
+				if(color.a >= 1)
 				{
-					ColorChange.a = 1;
+					color.a = 1;
 					fadeDir = true;
 				}
 			}
 			
-			quadObject.Tint = ColorChange;
+			quadObject.Tint = color;
 		}
 		else if(scaleChange == true)
 		{
-			Vector2 ScaleChange = quadObject.Scale;
+			Vector2 scale = quadObject.Scale;
 
 			if(scaleDown == true)
 			{
 				// Shrinking steps by a fixed 0.8 × changeSpeed on both axes (0.056 at 0.07), so
 				// the way back is slower than the way up and ends at the original size.
-				ScaleChange -= new Vector2(1,1)*changeSpeed*0.8f;
-				if(ScaleChange.x <= scaleOriginal.x*1 || ScaleChange.y <= scaleOriginal.y*1)
+				scale -= new Vector2(1,1)*changeSpeed*0.8f;
+				if(scale.x <= scaleOriginal.x || scale.y <= scaleOriginal.y)
 				{
-					ScaleChange = new Vector2(scaleOriginal.x,scaleOriginal.y);
+					scale = scaleOriginal;
 					scaleDown = false;
 					scaleChange = false;
 				}
@@ -94,10 +94,10 @@ public class AboutButtonControl : MonoBehaviour
 
 				// Growth is proportional to the starting scale: from 1.0 at speed 0.07 it takes 4
 				// frames (1.28, clamped to 1.25) to reach the top.
-				ScaleChange += new Vector2(scaleOriginal.x,scaleOriginal.y)*changeSpeed;
-				if(ScaleChange.x >= scaleOriginal.x*1.25f || ScaleChange.y >= scaleOriginal.y*1.25f)
+				scale += scaleOriginal*changeSpeed;
+				if(scale.x >= scaleOriginal.x*1.25f || scale.y >= scaleOriginal.y*1.25f)
 				{
-					ScaleChange = new Vector2(scaleOriginal.x,scaleOriginal.y)*1.25f;
+					scale = scaleOriginal*1.25f;
 					
 					
 					
@@ -106,7 +106,7 @@ public class AboutButtonControl : MonoBehaviour
 			}
 
 
-			quadObject.Scale = ScaleChange;
+			quadObject.Scale = scale;
 			// When scaleMin holds exactly 0.95 or 0.9, the pulse restarts at once and loops
 			// instead of stopping after one beat.
 			if(scaleChange == false && (scaleMin == 0.95f || scaleMin == 0.9f))
@@ -119,9 +119,9 @@ public class AboutButtonControl : MonoBehaviour
 	public void SetAlphaChange(bool enable) 
 	{ 
 		alphaChange = enable;
-		Color ColorChange = quadObject.Tint;
-		ColorChange.a = 1;			
-		quadObject.Tint = ColorChange;
+		Color color = quadObject.Tint;
+		color.a = 1;			
+		quadObject.Tint = color;
 	}
 	/// <summary>
 	/// Resets to the original scale and slows growth to 0.01 per frame, about 25 frames to the top.
@@ -129,7 +129,7 @@ public class AboutButtonControl : MonoBehaviour
 	public void SetScaleChange(bool enable, int page) 
 	{ 
 		scaleChange = enable;
-		scaleMax = 1.0f*scaleOriginal.x;
+		scaleMax = scaleOriginal.x;
 		scaleMin = 0.95f*scaleOriginal.x;
 		quadObject.Scale = scaleOriginal;
 		changeSpeed = 0.01f;

@@ -49,8 +49,7 @@ public class InGamePanel : MonoBehaviour
         if (Setting.IsAdmobAdsEnabled && Application.platform == RuntimePlatform.Android)
 
         {
-            System.IntPtr ptrMsg = ShowAds();
-            string msg = Marshal.PtrToStringAnsi(ptrMsg);
+            ShowAds();
         }
 
         timeAdsStartShown = Time.time;
@@ -64,8 +63,7 @@ public class InGamePanel : MonoBehaviour
 
         if (Setting.IsAdmobAdsEnabled && Application.platform == RuntimePlatform.Android)
         {
-            System.IntPtr ptrMsg = HideAds();
-            string msg = Marshal.PtrToStringAnsi(ptrMsg);
+            HideAds();
         }
         isShown = false;
 
@@ -80,8 +78,7 @@ public class InGamePanel : MonoBehaviour
         Debug.Log("ShowAdsAtTopCenter");
         if (Application.platform == RuntimePlatform.Android)
         {    
-            System.IntPtr ptrMsg = UpdateViewTopCenter();
-            string msg = Marshal.PtrToStringAnsi(ptrMsg);
+            UpdateViewTopCenter();
         }
     }
 
@@ -1002,17 +999,17 @@ public class InGamePanel : MonoBehaviour
 				// Lerp's t is in seconds rather than a fraction of fadeOutTime. With fadeOutTime
 				// 3.5, the text reaches zero 1 second after the 1.75 s mark, well before the state
 				// advances.
-				float i = Mathf.Lerp(1f, 0f, currentTime - fadeOutTime * 0.5f);
-				SetFontColor(FontIndex.Text16, new Color(1f, 1f, 1f, i));
-				SetFontColor(FontIndex.Text16_2, new Color(1f, 1f, 1f, i));
-				SetFontColor(FontIndex.Text27, new Color(1f, 1f, 1f, i));
+				float alpha = Mathf.Lerp(1f, 0f, currentTime - fadeOutTime * 0.5f);
+				SetFontColor(FontIndex.Text16, new Color(1f, 1f, 1f, alpha));
+				SetFontColor(FontIndex.Text16_2, new Color(1f, 1f, 1f, alpha));
+				SetFontColor(FontIndex.Text27, new Color(1f, 1f, 1f, alpha));
 		
 				Color temp = (allButton[(int)ButtonIndex.PopupEndTurn] as InGamePanel.ActionButton).quadObj.Tint;
-				(allButton[(int)ButtonIndex.PopupEndTurn] as InGamePanel.ActionButton).quadObj.Tint = new Color(temp.r, temp.g, temp.b, i);
+				(allButton[(int)ButtonIndex.PopupEndTurn] as InGamePanel.ActionButton).quadObj.Tint = new Color(temp.r, temp.g, temp.b, alpha);
 				if (currentTime > fadeOutTime * 0.8f)
 				{
-					i = Mathf.Lerp(0.4f, 0f, currentTime - fadeOutTime * 0.8f);
-					blackLayer.color = new Color(0f, 0f, 0f, i);
+					alpha = Mathf.Lerp(0.4f, 0f, currentTime - fadeOutTime * 0.8f);
+					blackLayer.color = new Color(0f, 0f, 0f, alpha);
 				}
 			}
 			break;

@@ -64,7 +64,7 @@ public class SceneManager
         RemoveGrid = 2,
     }
 
-    private const float SHIP_POS_Y_FOR_IDLE = 00;
+    private const float SHIP_POS_Y_FOR_IDLE = 0;
     public static float GET_SHIP_POS_Y_FOR_IDLE
     {
         get { return SHIP_POS_Y_FOR_IDLE; }
@@ -239,9 +239,9 @@ public class SceneManager
  
         colorGridCell = new ArrayList();
         GameObject gridCell = null;
-        // Built in GridColor order so that colorGridCell[(int)color] gives the template. Nil (6)
-        // has no entry.
-        for (int i = 0; i < 6; ++i)
+        // Built in GridColor order so that colorGridCell[(int)color] gives the template. Nil has no
+        // entry.
+        for (int i = 0; i < (int)GridColor.Nil; ++i)
         {
             switch ((SceneManager.GridColor)i)
             {
@@ -389,18 +389,15 @@ public class SceneManager
         enemyZonePosition = new Vector2(-currentMapSize / 2, -(2 + currentMapSize) - currentMapSize / 2 - (20 - currentMapSize * 2) / 2);
         playerGridCell = new ArrayList();
         enemyGridCell = new ArrayList();
-        // Builds currentMapSize x currentMapSize boards of zeros, indexed [x][y]. timeCell is
-        // filled but never stored.
+        // Builds currentMapSize x currentMapSize boards of zeros, indexed [x][y].
         for (int i = 0; i < currentMapSize; ++i)
         {
             ArrayList player1ZoneCells = new ArrayList();
             ArrayList player2ZoneCells = new ArrayList();
-            ArrayList timeCell = new ArrayList();
             for (int j = 0; j < currentMapSize; ++j)
             {
                 player1ZoneCells.Add(0);
                 player2ZoneCells.Add(0);
-                timeCell.Add(0);
             }
 
             playerGridCell.Add(player1ZoneCells);
@@ -1152,14 +1149,14 @@ public class SceneManager
             range = new Vector2[1];
             range[0] = Vector2.zero;
         }
-        ShipController[] targetShip;
+        ShipController[] targetShips;
         if (currentPhase == Phase.Player1)
         {
-            targetShip = player2ShipsController;
+            targetShips = player2ShipsController;
         }
         else
         {
-            targetShip = player1ShipsController;
+            targetShips = player1ShipsController;
         }
 
         // The shared shipController field is pointed at each target in turn so
@@ -1169,7 +1166,7 @@ public class SceneManager
         bool firstAttackSpot = false;
         for (int i = 0; i < this.allShip; ++i)
         {
-            shipController = targetShip[i];
+            shipController = targetShips[i];
             UpdateShipMinMaxPosition(shipController.gameObject);
             for (int index = 0; index < attackResult.Length; ++index)
             {
@@ -1239,9 +1236,8 @@ public class SceneManager
     }
 
     /// <summary>
-    /// In single-player mode, hits (result 1 to 5) and misses are drawn, but 6 is stored and not
-    /// drawn. In battle mode only misses, meaning non-positive results or results of 6 or above,
-    /// are shown.
+    /// In single-player mode, hits (result 1 to 5) and misses are drawn, but a rock is stored and
+    /// not drawn. In battle mode only misses, meaning non-positive results or rocks, are shown.
     /// </summary>
     public void ShowAttackRecord(Phase phase, int turn)
     {
@@ -1260,18 +1256,18 @@ public class SceneManager
             Vector3 record = (Vector3)((ArrayList)attackRecord[maxTurn - turn])[i];
             if (GetPlayMode() == Mode.Single)
             {
-                if (record.z > 0 && record.z < 6) // Hit
+                if (record.z > 0 && record.z < MapData.ROCK) // Hit
                 {
                     Create3DIndicator(GridInfo.GridIndex.AttackGrid, GridColor.Hit, 0, new Vector3(record.x, 0, record.y));
                 }
-                else if (record.z != 6)  // miss, 6 means not showing, but store the attack position
+                else if (record.z != MapData.ROCK)  // miss; a rock is not shown, but the attack position is stored
                 {
                     Create3DIndicator(GridInfo.GridIndex.AttackGrid, GridColor.Miss, 0, new Vector3(record.x, 0, record.y));
                 }
             }
             else
             {
-                if (record.z <= 0 || record.z >= 6) // miss
+                if (record.z <= 0 || record.z >= MapData.ROCK) // miss
                 {
                     Create3DIndicator(GridInfo.GridIndex.AttackGrid, GridColor.Miss, 0, new Vector3(record.x, 0, record.y));
                 }
@@ -1338,19 +1334,19 @@ public class SceneManager
 
     public void WaitSwapPlayer(bool showShip)
     {
-        ShipController[] targetShip;
+        ShipController[] targetShips;
         if (currentPhase == Phase.Player1)
         {
-            targetShip = player1ShipsController;
+            targetShips = player1ShipsController;
         }
         else
         {
-            targetShip = player2ShipsController;
+            targetShips = player2ShipsController;
         }
 
         for (int i = 0; i < this.allShip; ++i)
         {
-            targetShip[i].ShowShip(showShip);
+            targetShips[i].ShowShip(showShip);
         }
     }
 
@@ -1364,7 +1360,7 @@ public class SceneManager
     public void SwapPlayer()
     {
 
-        ShipController[] targetShip;
+        ShipController[] targetShips;
         int i = 0;
         ArrayList attackRecord = new ArrayList();
         if (playMode == Mode.Battle)
@@ -1373,7 +1369,7 @@ public class SceneManager
             {
                 player1Chain = chainTurn;
                 chainTurn = player2Chain;
-                targetShip = player2ShipsController;
+                targetShips = player2ShipsController;
                 player2AttackRecord.Add(attackRecord);
                 player1RecordChild.ClearCombinChildren();
             }
@@ -1381,7 +1377,7 @@ public class SceneManager
             {
                 player2Chain = chainTurn;
                 chainTurn = player1Chain;
-                targetShip = player1ShipsController;
+                targetShips = player1ShipsController;
                 player1AttackRecord.Add(attackRecord);
                 player2RecordChild.ClearCombinChildren();
             }
@@ -1420,7 +1416,7 @@ public class SceneManager
                 cameraController.SwapPlayerCamera(currentPhase);
                 for (i = 0; i < this.allShip; ++i)
                 {
-                    targetShip[i].ShowShip(true);
+                    targetShips[i].ShowShip(true);
                 }
             }
             
@@ -2293,10 +2289,10 @@ public class SceneManager
     {
         for (int i = 0; i < allShip; ++i)
         {
-            Debug.Log(((Component)player1ShipsController[i]).gameObject.name);
-            Debug.Log(((Component)player2ShipsController[i]).gameObject.name);
-            Object.DestroyImmediate(((Component)player1ShipsController[i]).gameObject);
-            Object.DestroyImmediate(((Component)player2ShipsController[i]).gameObject);
+            Debug.Log(player1ShipsController[i].gameObject.name);
+            Debug.Log(player2ShipsController[i].gameObject.name);
+            Object.DestroyImmediate(player1ShipsController[i].gameObject);
+            Object.DestroyImmediate(player2ShipsController[i].gameObject);
         }
 
         Component[] meshes = gameMap.GetComponentsInChildren(typeof(MeshRenderer));
@@ -2304,8 +2300,8 @@ public class SceneManager
         {
             if (mesh)
             {
-                Debug.Log(((Component)mesh).gameObject.name);
-                Object.Destroy(((Component)mesh).gameObject);
+                Debug.Log(mesh.gameObject.name);
+                Object.Destroy(mesh.gameObject);
             }
 
         }
@@ -2317,8 +2313,8 @@ public class SceneManager
         {
             if (mesh)
             {
-                Debug.Log(((Component)mesh).gameObject.name);
-                Object.Destroy(((Component)mesh).gameObject);
+                Debug.Log(mesh.gameObject.name);
+                Object.Destroy(mesh.gameObject);
             }
         }
         Object.DestroyImmediate(gameMapElement);
